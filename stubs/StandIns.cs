@@ -5,8 +5,6 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 
-namespace UnityEngine.Rendering { }
-
 namespace UnityEngine
 {
     public struct Vector3(float x, float y, float z) { public float x = x, y = y, z = z; }
