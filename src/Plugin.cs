@@ -89,11 +89,11 @@ namespace SymmetricalBuildingPieces
                 {
                     // args[0] is the command itself; with no argument the filter defaults to
                     // "wall".
-                    string f = args.Length > 1 ? args[1] : "wall";
-                    int n = PieceRegistry.Dump(f);
+                    string filter = args.Length > 1 ? args[1] : "wall";
+                    int count = PieceRegistry.Dump(filter);
                     // Context can be null, so the reply is skipped then; the dump itself goes only
                     // to the log.
-                    args.Context?.AddString($"SBP: {n} pieces written to BepInEx/LogOutput.log");
+                    args.Context?.AddString($"SBP: {count} pieces written to BepInEx/LogOutput.log");
                 });
             new Terminal.ConsoleCommand("sbp_rebuild", "- re-read the SBP config and rebuild all symmetrical meshes",
                 args =>
